@@ -37,17 +37,17 @@ public static class Program
     {
         string[] words = command.Split(' ', 3);
         VisualElement element = words.Length > 1 ? uiControl.root.Q<VisualElement>(words[1]) : null;
-        if (element == null)
-        {
-            Console.WriteLine("Use: click NAME, or set NAME VALUE");
-        }
-        else if (words[0] == "click")
+        if (words[0] == "click" && element != null)
         {
             element.SendEvent(new ClickEvent());
         }
-        else if (element is BaseField<string> field)
+        else if (words[0] == "set" && element is BaseField<string> field)
         {
             field.value = words.Length > 2 ? words[2].Replace("\\n", "\n") : "";
+        }
+        else
+        {
+            Console.WriteLine("Use: click NAME, or set NAME VALUE");
         }
     }
 

@@ -180,6 +180,8 @@ public class UIControlTests
 
         Run("click FitSeries0Toggle");
         Assert.False(Shown("Line0Label") || Chart.lineSeries[5].visible);
+        Run("click DisplaySeries1");
+        Assert.False(Chart.lineSeries[6].visible);
     }
 
     [Fact]
