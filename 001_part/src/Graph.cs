@@ -117,6 +117,8 @@ public class Graph : MonoBehaviour
         curve.pointValues.Clear();
         if (value)
         {
+            // the fitted y at x, for drawing the curve
+            Func<double, double> fitted = x => slope * x + intercept;
             if (fitType == 0)
             {
                 LineFit(points, false, false, out slope, out intercept);
@@ -127,35 +129,24 @@ public class Graph : MonoBehaviour
                 LineFit(points, false, true, out slope, out intercept);
                 slope = Math.Exp(slope);
                 intercept = Math.Exp(intercept);
+                fitted = x => intercept * Math.Pow(slope, x);
             }
             else if (fitType == 2)
             {
                 // ln y = ln a + p ln x
                 LineFit(points, true, true, out slope, out intercept);
                 intercept = Math.Exp(intercept);
+                fitted = x => intercept * Math.Pow(x, slope);
             }
             else if (fitType == 3)
             {
                 QuadraticFit(points, out slope, out intercept, out coeff);
+                fitted = x => slope * x * x + intercept * x + coeff;
             }
 
             foreach (Vector2 point in points)
             {
-                double x = point.x;
-                double y = slope * x + intercept;
-                if (fitType == 1)
-                {
-                    y = intercept * Math.Pow(slope, x);
-                }
-                else if (fitType == 2)
-                {
-                    y = intercept * Math.Pow(x, slope);
-                }
-                else if (fitType == 3)
-                {
-                    y = slope * x * x + intercept * x + coeff;
-                }
-                curve.pointValues.Add(new Vector2(point.x, (float)y));
+                curve.pointValues.Add(new Vector2(point.x, (float)fitted(point.x)));
             }
         }
         curve.hideLines = false;
