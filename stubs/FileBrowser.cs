@@ -53,12 +53,13 @@ namespace SimpleFileBrowser
         }
 
         /// <summary>
-        /// Also refuses a path that does not exist or whose extension is excluded.
+        /// Also refuses a path that does not exist, a folder when only files are picked, or a path whose
+        /// extension is excluded.
         /// </summary>
         public static IEnumerator WaitForLoadDialog(PickMode pickMode, bool allowMultiSelection, string initialPath, string initialFilename, string title, string loadButtonText)
         {
             Prompt(title, initialFilename);
-            if (Success && (!Path.Exists(Result[0]) || excludedExtensions.Contains(Path.GetExtension(Result[0]).ToLowerInvariant())))
+            if (Success && (!(pickMode == PickMode.Files ? File.Exists(Result[0]) : Path.Exists(Result[0])) || excludedExtensions.Contains(Path.GetExtension(Result[0]).ToLowerInvariant())))
             {
                 Console.WriteLine("Refused: " + Result[0]);
                 Success = false;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine.UIElements;
@@ -72,7 +73,8 @@ public class UIControlTests
     [Fact]
     public void PlotSplitsColumnPairsIntoSeriesAndClearsTheFormat()
     {
-        Run("set DataInputTextField 1,2,10,20\\n3,4,30,40\\n5,6,50,60,7", "click PlotDataButton");
+        // a header and unparsed pairs add no point, and pairs past the fifth series are skipped
+        Run("set DataInputTextField x,y,x,y\\n1,2,10,20\\n3,4,30,40\\n5,6,50,60,a,b,a,b,a,b,99,99,7", "click PlotDataButton");
         Run("click ConnectData0Toggle", "set XaxisLabelTextField x", "click PlotDataButton");
 
         Assert.Equal("(1,2) (3,4) (5,6)", Points(0));
@@ -204,12 +206,14 @@ public class UIControlTests
     [Fact]
     public void PrintDataSavesEachShownSeriesInRange()
     {
-        Run("set DataInputTextField 1,2,2,20,3,30\\n3,4,4,40,5,50\\n5,6,6,60,7,70", "click PlotDataButton");
+        // saved with a '.' decimal point, as plotting reads it, whatever the culture
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Run("set DataInputTextField 1.5,2,2,20,3,30\\n3,4,4,40,5,50\\n5,6,6,60,7,70", "click PlotDataButton");
         Run("click DisplaySeries2", "set XAxisMaxTextField 4");
         string a = Path.Combine(folder, "a.txt"), b = Path.Combine(folder, "b.txt");
         Answer(a, b, "", b);
         Run("click PrintDataButton");
-        Assert.Equal(new[] { "1, 2", "3, 4" }, File.ReadAllLines(a));
+        Assert.Equal(new[] { "1.5, 2", "3, 4" }, File.ReadAllLines(a));
         Assert.Equal(new[] { "2, 20", "4, 40" }, File.ReadAllLines(b));
         Assert.Equal(b, Element<Label>("DataNameLabel").text);
 

@@ -296,20 +296,29 @@ public class UIControl : MonoBehaviour
                 {
                     string[] vectorData = s.Split(',');
 
-                    for (int i = 0; i < vectorData.Length; i += 2)
+                    for (int i = 0; i < vectorData.Length && i / 2 < originalData.Length; i += 2)
                     {
                         // A trailing odd column has no partner, so it is skipped. For example,
-                        // "1,2,3" adds only (1,2).
+                        // "1,2,3" adds only (1,2). A pair with a value that does not parse, such as
+                        // a header, is skipped too.
                         if (i + 1 < vectorData.Length)
                         {
                             if (float.TryParse(vectorData[i], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
                             {
                                 x = number;
                             }
+                            else
+                            {
+                                continue;
+                            }
 
                             if (float.TryParse(vectorData[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
                             {
                                 y = number;
+                            }
+                            else
+                            {
+                                continue;
                             }
 
                             // Bounds are taken over every series together, because all series
@@ -337,7 +346,7 @@ public class UIControl : MonoBehaviour
                             point = new Vector2(x, y);
                             // Column pair i goes to series i / 2. For example, the line "1,2,3,4"
                             // adds (1,2) to series 0 and (3,4) to series 1, so each column pair is
-                            // one series across all lines.
+                            // one series across all lines. Pairs past the fifth series are skipped.
                             originalData[i / 2].Add(point);
                             seriesWindow[i / 2].style.display = DisplayStyle.Flex;
                             displayDataToggle[i / 2].value = true;
@@ -372,7 +381,7 @@ public class UIControl : MonoBehaviour
                 {
                     string[] vectorData = s.Split(',');
 
-                    for (int i = 0; i < vectorData.Length; i += 2)
+                    for (int i = 0; i < vectorData.Length && i / 2 < originalData.Length; i += 2)
                     {
                         if (i + 1 < vectorData.Length)
                         {
@@ -380,10 +389,18 @@ public class UIControl : MonoBehaviour
                             {
                                 x = number;
                             }
+                            else
+                            {
+                                continue;
+                            }
 
                             if (float.TryParse(vectorData[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
                             {
                                 y = number;
+                            }
+                            else
+                            {
+                                continue;
                             }
 
                             if (x < minx)
@@ -531,7 +548,7 @@ public class UIControl : MonoBehaviour
                     for (int j = 0; j < seriesData[i].Count; j++)
                     {
                         Vector2 tmp = seriesData[i][j];
-                        string s = tmp.x.ToString() + ", " + tmp.y.ToString();
+                        string s = tmp.x.ToString(CultureInfo.InvariantCulture) + ", " + tmp.y.ToString(CultureInfo.InvariantCulture);
                         writer.WriteLine(s);
                     }
                     writer.Close();
@@ -553,7 +570,7 @@ public class UIControl : MonoBehaviour
     IEnumerator ShowLoadDialogCoroutine()
     {
         // Several items can be picked, but only the first path is used.
-        yield return FileBrowser.WaitForLoadDialog(FileBrowser.PickMode.FilesAndFolders, true, null, null, "Load Files and Folders", "Load");
+        yield return FileBrowser.WaitForLoadDialog(FileBrowser.PickMode.Files, true, null, null, "Load Files", "Load");
 
         Debug.Log(FileBrowser.Success);
 
