@@ -61,7 +61,6 @@ public class UIControl : MonoBehaviour
     public TextField[] lineLabel;
     public DropdownField[] fitDataType;
 
-    Texture2D tempTex;
     public RenderTexture renderTex;
     public List<Vector2>[] seriesData;
     public List<Vector2>[] originalData;
@@ -510,7 +509,7 @@ public class UIControl : MonoBehaviour
             ss.graphNameText = saveGraphFileName;
             ss.OnClickTakeScreenshotAndSaveButton();
             saveIndex++;
-            graphNameLabel.text = saveGraphFileName.ToString();
+            graphNameLabel.text = saveGraphFileName;
         }
     }
 
@@ -547,9 +546,8 @@ public class UIControl : MonoBehaviour
                     // line is "x, y".
                     for (int j = 0; j < seriesData[i].Count; j++)
                     {
-                        Vector2 tmp = seriesData[i][j];
-                        string s = tmp.x.ToString(CultureInfo.InvariantCulture) + ", " + tmp.y.ToString(CultureInfo.InvariantCulture);
-                        writer.WriteLine(s);
+                        Vector2 dataPoint = seriesData[i][j];
+                        writer.WriteLine(dataPoint.x.ToString(CultureInfo.InvariantCulture) + ", " + dataPoint.y.ToString(CultureInfo.InvariantCulture));
                     }
                     writer.Close();
                 }
@@ -830,7 +828,7 @@ public class UIControl : MonoBehaviour
     {
         // This relies on fitDataType holding the queried dropdowns, which ReadData assigns before
         // it registers this callback.
-        int tmp = System.Array.IndexOf(fitDataType, evt.currentTarget);
-        graph.FitData(fitDataToggle[tmp].value, tmp, fitDataType[tmp].index);
+        int seriesIndex = System.Array.IndexOf(fitDataType, evt.currentTarget);
+        graph.FitData(fitDataToggle[seriesIndex].value, seriesIndex, fitDataType[seriesIndex].index);
     }
 }
