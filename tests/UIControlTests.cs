@@ -9,7 +9,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each job through the scene as the start builds it, driven by the start's own commands.
+/// Each feature through the scene as the start builds it, driven by the start's own commands.
 /// </summary>
 public class UIControlTests
 {
