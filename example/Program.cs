@@ -65,7 +65,7 @@ public static class Program
 
     static void Show(UIControl uiControl)
     {
-        Console.Write(uiControl.graph.graph.ToString());
+        Console.Write(uiControl.graph.graph);
         Show(uiControl.root);
         Console.WriteLine();
     }
